@@ -4,7 +4,7 @@ using System;
 /// Inventory Types
 /// </summary>
 [Serializable]
-public enum SavedDataTUCategory
+public enum SavedDataTUType
 {
     /// <summary>
     /// 99999 keeps NONE clear of every other category value, including the 100-range levels.

@@ -1,0 +1,6 @@
+public class GameResult
+{
+    public int currencyWon;
+    public long score;
+    public bool doubled;
+}

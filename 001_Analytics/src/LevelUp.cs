@@ -1,0 +1,7 @@
+public class LevelUp
+{
+    public long prevLevel;
+    public long newLevel;
+    public SavedDataTU rewards;
+    public bool doubled;
+}

@@ -1,0 +1,9 @@
+namespace TORVEVIK.UnityToolkit.Ads
+{
+    public enum AdResult
+    {
+        Finished,
+        Skipped,
+        Failed
+    }
+}

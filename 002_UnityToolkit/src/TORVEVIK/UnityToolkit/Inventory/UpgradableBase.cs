@@ -1,0 +1,9 @@
+using System;
+
+namespace TORVEVIK.UnityToolkit.Inventory
+{
+    [Serializable]
+    public class UpgradableBase
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace TORVEVIK.UnityToolkit.Pooling
+{
+    public interface PooledObjectListener
+    {
+        void OnReset();
+        void OnRelease();
+    }
+}

@@ -1,0 +1,79 @@
+using System.Collections;
+using UnityEngine;
+
+namespace TORVEVIK.UnityToolkit.UI
+{
+    public class UIMenuBase : MonoBehaviour
+    {
+        protected UIMenusController menuController;
+        private Coroutine hiding;
+
+        public void SetMenuController(UIMenusController controller)
+        {
+            menuController = controller;
+        }
+
+        public virtual void Show()
+        {
+            CancelHide();
+            gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// Ends on the next frame, as the hide animation's end event does: "HideDone" is sent by
+        /// name, so a subclass's own HideDone runs.
+        /// </summary>
+        public virtual void Hide()
+        {
+            if (!gameObject.activeInHierarchy)
+            {
+                DisableNow();
+                return;
+            }
+            CancelHide();
+            hiding = StartCoroutine(HideNextFrame());
+        }
+
+        private IEnumerator HideNextFrame()
+        {
+            yield return null;
+            hiding = null;
+            gameObject.SendMessage("HideDone");
+        }
+
+        private void CancelHide()
+        {
+            if (hiding != null)
+            {
+                StopCoroutine(hiding);
+                hiding = null;
+            }
+        }
+
+        public void HideDone()
+        {
+            DisableNow();
+        }
+
+        public void DisableNow()
+        {
+            CancelHide();
+            gameObject.SetActive(false);
+        }
+
+        public void OnInteraction(string name)
+        {
+            var animator = GetComponent<Animator>();
+            if (animator != null)
+            {
+                animator.SetTrigger(name);
+            }
+        }
+
+        public virtual bool OnBack()
+        {
+            Hide();
+            return true;
+        }
+    }
+}
