@@ -598,7 +598,7 @@ namespace UnityEngine
             bool now = go.activeInHierarchy;
             if (was == now || !go.Live || building != null)
                 return;
-            foreach (var g in Tree(go).Where(g => g.active).ToList())
+            foreach (var g in Tree(go).Where(g => g == go || g.active).ToList())
                 foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
                 {
                     if (now && g.activeInHierarchy) Activate(mb);

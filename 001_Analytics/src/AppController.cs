@@ -628,7 +628,7 @@ public class AppController : MonoBehaviour
     {
         foreach (var foldDef in coreGame.def.planeFoldings)
         {
-            if (!IsUnlocked(foldDef.unlockCondition, deltaLevel) && IsUnlocked(foldDef.unlockCondition) && !newFoldSkins.Contains(foldDef))
+            if (!IsUnlocked(foldDef.unlockCondition, -deltaLevel) && IsUnlocked(foldDef.unlockCondition) && !newFoldSkins.Contains(foldDef))
                 newFoldSkins.Add(foldDef);
         }
     }
@@ -682,7 +682,7 @@ public class AppController : MonoBehaviour
     {
         foreach (var foldDef in coreGame.def.planeTextures)
         {
-            if (!IsUnlocked(foldDef.unlockCondition, deltaLevel) && IsUnlocked(foldDef.unlockCondition) && !newTextures.Contains(foldDef))
+            if (!IsUnlocked(foldDef.unlockCondition, -deltaLevel) && IsUnlocked(foldDef.unlockCondition) && !newTextures.Contains(foldDef))
                 newTextures.Add(foldDef);
         }
     }

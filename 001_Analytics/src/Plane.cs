@@ -65,23 +65,24 @@ public class Plane : MonoBehaviour
 
         var up = -GetGravityDir();
         var v = body.velocity;
-        var heading = GetHeading();
+        var along = v - up * Vector3.Dot(v, up);
+        var heading = along.normalized;
+        var radius = (transform.position - world.transform.position).magnitude;
         var g = CoreGameDef.gravity;
-        LastAltitude = (transform.position - world.transform.position).magnitude - def.groundHeight;
+        LastAltitude = radius - def.groundHeight;
 
-        var force = -up * g;
+        // Gravity, plus the pull that keeps a level flight at its height around the planet: the
+        // flight behaves as over flat ground, whatever its speed.
+        var force = -up * (g + along.sqrMagnitude / radius);
+        // Falling lift: the faster the plane falls, the more the air brakes the fall.
+        var fall = Mathf.Max(0, -Vector3.Dot(v, up));
+        force += up * g * Mathf.Lerp(def.minFallLiftRatio, def.maxFallLiftRatio, fall / def.liftMaxFallingSpeed);
         if (flightTime < levels.LiftLevel.levelDef.forwardForceDuration)
         {
-            // Powered phase: the altitude lift carries the plane up to where the curve fades, while the
-            // power level pushes it forward.
+            // Powered phase: the altitude lift carries the plane up to where the curve fades, while
+            // the power level pushes it forward.
             force += up * g * def.groundLiftRatio * def.lifAltitudeCurve.Evaluate(LastAltitude / def.maxLiftAltitude);
             force += heading * levels.PowerLevel.levelDef.forwardForce;
-        }
-        else
-        {
-            // Falling: the faster it falls, the more lift brakes the fall.
-            var fall = Mathf.Max(0, -Vector3.Dot(v, up));
-            force += up * g * Mathf.Lerp(def.minFallLiftRatio, def.maxFallLiftRatio, fall / def.liftMaxFallingSpeed);
         }
 
         // Forward push, stronger higher up and tilted down near the ground so that the glide ends.
@@ -119,9 +120,6 @@ public class Plane : MonoBehaviour
 
     public void Rotate(Vector2 delta)
     {
-        if (!Started || Collided)
-            return;
-
         // delta is the drag plus 0.5 on each axis: 0.5 (no drag) is the middle of each angle range.
         var yaw = Mathf.Lerp(def.blowMinAngleY, def.blowMaxAngleY, delta.x) * Time.deltaTime;
         var pitch = Mathf.Lerp(def.blowMinAngleX, def.blowMaxAngleX, delta.y) * Time.deltaTime;
@@ -131,8 +129,7 @@ public class Plane : MonoBehaviour
 
     public void Blow()
     {
-        if (Started && !Collided)
-            body.AddForce(GetHeading() * def.blowForce, ForceMode.Impulse);
+        body.AddForce(GetHeading() * def.blowForce, ForceMode.Impulse);
     }
 
     public void StartRoll()

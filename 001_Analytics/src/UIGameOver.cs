@@ -57,7 +57,7 @@ public class UIGameOver : UIMenu
 		{
 			// The best-score badge compares against the stored best; with >= a run equal to the
 			// previous best also shows it.
-			long prevBest = appController.savedDataController.SavedData.inventory.GetCount(SavedDataTUType.OLD_BEST_SCORE_DEFAULT);
+			long prevBest = appController.GetBestScore();
 			best.SetActive(score >= prevBest);
 		}
 

@@ -171,12 +171,12 @@ public class UIMainMenu : UIMenu
 		uiRate.Show();
 	}
 	/// <summary>
-	/// Polled every frame; the idle rewards popup opens only if rewards are due, the popup object
-	/// is active and no ad is playing.
+	/// Polled every frame; the idle rewards popup opens only if rewards are due, the popup is not
+	/// already open and no ad is playing.
 	/// </summary>
 	public void OpenIdlePopupIfNeeded()
 	{
-        if (appController.idleController.ShouldGiveIdleRewards() && rewardsPopup.gameObject.activeSelf && !AppController.instance.ads)
+        if (appController.idleController.ShouldGiveIdleRewards() && !rewardsPopup.gameObject.activeSelf && !AppController.instance.ads)
 		{
 			onIdleRewardShown.Invoke();
 			SavedDataTU rewards = appController.idleController.GetPendingIdleRewards();
@@ -262,7 +262,7 @@ public class UIMainMenu : UIMenu
 	{
 		if (score != null)
 		{
-			score.text = appController.savedDataController.SavedData.inventory.GetCount(SavedDataTUType.OLD_BEST_SCORE_DEFAULT).ToString();
+			score.text = appController.GetBestScore().ToString();
 		}
 	}
 
