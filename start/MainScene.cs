@@ -178,10 +178,13 @@ public static class MainScene
         pt.position = spawn.position;
         plane.body = plane.gameObject.AddComponent<Rigidbody>();
         plane.body.mass = Assets.PlaneMass;
+        plane.body.drag = Assets.PlaneDrag;
         plane.body.isKinematic = true;
         plane.body.useGravity = false;
         plane.gameObject.AddComponent<SphereCollider>().radius = Assets.PlaneRadius;
-        Set(plane, "world", world, "visualParent", Node("Visual", pt));
+        var fx = Node("BestScoreFx", pt).gameObject;
+        fx.SetActive(false);
+        Set(plane, "world", world, "visualParent", Node("Visual", pt), "bestScoreFx", fx);
         var scorer = plane.gameObject.AddComponent<DistanceScorer>();
         Set(scorer, "world", world);
 
@@ -210,7 +213,7 @@ public static class MainScene
         windGo.AddComponent<PooledObject>();
         var wind = windGo.AddComponent<LocalWind>();
         wind.force = Assets.WindForce;
-        Set(wind, "size", new Vector3(Assets.TargetZoneSize.x, Assets.WindHeight, Assets.TargetZoneSize.z), "collider", Assets.Zone(windGo, Vector3.one),
+        Set(wind, "size", Assets.WindSize, "collider", Assets.Zone(windGo, Vector3.one),
             "colliderSizeRatio", Vector3.one, "partSpeed", 5f, "maxTimeIn", 3f);
         var balloon = Host.Prefab("Balloon").AddComponent<TargetPos>();
         balloon.gameObject.AddComponent<PooledObject>();
@@ -245,7 +248,7 @@ public static class MainScene
         core.targetZonePrefab = zone.AddComponent<TargetCollider>();
         core.windZonePrefab = wind;
         Set(core, "minLaunchForceScreenRadius", 0.1f, "maxLaunchForceScreenRadius", 0.4f, "launchZPlane", 1f, "balloonPrefab", balloon,
-            "balloonMinAltitude", Assets.Balloon(false), "balloonMaxAltitude", Assets.Balloon(true));
+            "balloonMinAltitude", Assets.BalloonMinAltitude, "balloonMaxAltitude", Assets.BalloonMaxAltitude);
 
         var app = Obj<AppController>("AppController");
         app.coreGame = core;
@@ -262,8 +265,8 @@ public static class MainScene
 
     static void BuildUi(AppController app, AnalyticsController analytics)
     {
-        // Built before the root that holds UIRootController, so that the menus start first (UIMainMenu.Start
-        // makes the planet buttons that UIRootController.Start's mainMenu.Show refreshes).
+        // The UI is built first and put under its root (UIRootController, UIMenusController) at the end: the menus
+        // start first, as UIRootController.Start's mainMenu.Show refreshes the planet buttons that UIMainMenu.Start makes.
         Transform root = null;
         // HUD: always on screen.
         var hud = Ui<UIHUD>("HUD", root);
@@ -275,6 +278,8 @@ public static class MainScene
             "objectivesMax", Counter("TargetsMax", h), "objectivesCount", Counter("Targets", h), "ballooonsCount", Counter("Balloons", h),
             "distanceToTargetGauge", Ui<Image>("DistGauge", h), "currentDistCont", current.transform, "currentDist", Counter("Dist", current.transform),
             "bestDistCont", bestDist.transform, "bestDist", Counter("Best", bestDist.transform), "planetIcon", Ui<Image>("PlanetIcon", h));
+        var fps = Tw("Fps", h);
+        fps.gameObject.AddComponent<FpsCounter>().targetText = fps;
 
         var coin = Prefab("Coin");
         coin.AddComponent<Image>();
@@ -341,6 +346,7 @@ public static class MainScene
         Set(main, "newSkinNotif", Txt("New", Btn("Skins", m, main.ShowSkins).transform, "new!").gameObject);
 
         var inGame = Menu<UICoreGame>("InGame", root, false, "Hold to boost, drag to steer");
+        Ui<UITouchable>("TouchArea", inGame.transform);
 
         var over = Menu<UIGameOver>("GameOver", root, false, "Game over");
         var o = over.transform;
@@ -349,6 +355,7 @@ public static class MainScene
             "rewardsPopup", Rewards<UIRewardsPopup>("Rewards", o, true, "Rewards", coinRect));
 
         var pauseMenu = Menu<UIPause>("Pause", root, false);
+        pauseMenu.gameObject.AddComponent<UINonDrawingGraphic>();
         var panel = Ui("PausePanel", pauseMenu.transform);
         Txt("Title", panel.transform, "Paused");
         Btn("Resume", panel.transform, pauseMenu.Resume);
@@ -357,7 +364,7 @@ public static class MainScene
 
         var loading = Ui<UILoadingScreen>("Loading", root);
         var screen = Ui("LoadingScreen", loading.transform);
-        Txt("Splash", screen.transform, "Paper Plane");
+        Txt("Splash", screen.transform, "Paper Plane").gameObject.AddComponent<DisableOnStart>();
         Txt("Text", screen.transform, "Loading...");
         Set(loading, "app", app, "screenCont", screen, "gauge", Ui("Gauge", screen.transform).transform, "animator", loading.gameObject.AddComponent<Animator>(),
             "targetPlanet", Ui<Image>("Planet", screen.transform));
