@@ -1,5 +1,4 @@
 // Stand-in for Unity's Android bridge and the game's Android activity: calls are printed and recorded, nothing reaches Java.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -34,7 +33,7 @@ namespace StandIn
         internal static T Call<T>(string method, object[] args)
         {
             var call = (method + " " + string.Join(" ", args)).TrimEnd();
-            Console.WriteLine("[activity] " + call);
+            Host.Print("[activity] " + call);
             Calls.Add(call);
             switch (method)
             {
@@ -71,7 +70,7 @@ public static class YumiMediationSDK_Unity
     public static bool BannerShown, InterstitialReady, VideoReady, DebugCenterShown;
     public static int InterstitialsShown, VideosPlayed, SplashesShown;
 
-    static void Print(string call, params object[] args) => Console.WriteLine(("[yumi] " + call + " " + string.Join(" ", args)).TrimEnd());
+    static void Print(string call, params object[] args) => StandIn.Host.Print(("[yumi] " + call + " " + string.Join(" ", args)).TrimEnd());
 
     public static void initYumiMediationBanner(string placement, string channel, string version, YumiMediationBannerPosition position)
     {
