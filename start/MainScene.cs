@@ -139,7 +139,7 @@ public static class MainScene
         var collect = Btn("Collect", t, p.CollectAndQuit);
         var twice = Btn("Double", t, p.DoubleAndQuit);
         Set(p, "currency", Counter("Coins", t), "collectCurrency", Counter("Coins", collect.transform), "collectDoubleCurrency", Counter("Coins", twice.transform),
-            "reasonTxt", Tw("Reason", t), "coinPrefab", coin, "maxCoinDelta", 100f, "coinCountRatio", 2, "coinCountMax", 10, "doubleButton", twice.gameObject);
+            "reasonTxt", Tw("Reason", t), "coinPrefab", coin, "hideDuration", 0.5f, "maxCoinDelta", 100f, "coinCountRatio", 2, "coinCountMax", 10, "doubleButton", twice.gameObject);
         return p;
     }
 
@@ -272,6 +272,7 @@ public static class MainScene
         var hud = Ui<UIHUD>("HUD", root);
         var h = hud.transform;
         var coins = Counter("Coins", h);
+        coins.transform.localPosition = new Vector3(-400, 900, 0);
         var current = Ui("CurrentDist", h);
         var bestDist = Ui("BestDist", h);
         Set(hud, "app", app, "currencyCounter", coins, "planetAndLevel", Counter("Level", h), "targetDist", Counter("TargetDist", h),
@@ -285,7 +286,7 @@ public static class MainScene
         coin.AddComponent<Image>();
         coin.AddComponent<PooledObject>();
         var line = AnimationCurve.Linear(0, 0, 1, 1);
-        Set(coin.AddComponent<UIMoveToTarget>(), "rectTransform", coin.transform, "target", coins.transform, "destroyOnEnd", true, "xCurve", line, "yCurve", line);
+        Set(coin.AddComponent<UIMoveToTarget>(), "rectTransform", coin.transform, "target", coins.transform, "destroyOnEnd", true, "animDuration", 0.4f, "xCurve", line, "yCurve", line);
         var coinRect = (RectTransform)coin.transform;
 
         // The menus: only the main menu starts shown (UIMenusController.Awake hides nothing: its defaultMenu.Show throws, as UIMainMenu.Show needs Start).
@@ -311,6 +312,7 @@ public static class MainScene
         var grid = Ui("ButtonsGrid", st).transform;
         Btn("Privacy", grid, settings.OpenPrivacyPolicy);
         Btn("Close", grid, settings.Hide);
+        Btn("RateUs", grid, main.AskRating);
         Set(settings, "privacyUrl", "https://example.com/privacy", "vibrationToggle", toggle, "restorePurchaseButton", Btn("Restore", st).gameObject,
             "version", Tw("Version", st));
 
@@ -366,7 +368,7 @@ public static class MainScene
         var screen = Ui("LoadingScreen", loading.transform);
         Txt("Splash", screen.transform, "Paper Plane").gameObject.AddComponent<DisableOnStart>();
         Txt("Text", screen.transform, "Loading...");
-        Set(loading, "app", app, "screenCont", screen, "gauge", Ui("Gauge", screen.transform).transform, "animator", loading.gameObject.AddComponent<Animator>(),
+        Set(loading, "app", app, "screenCont", screen, "gauge", Ui("Gauge", screen.transform).transform, "animator", screen.AddComponent<Animator>(),
             "targetPlanet", Ui<Image>("Planet", screen.transform));
 
         Set(analytics, "app", app, "gameOver", over, "mainMenu", main);

@@ -103,6 +103,12 @@ namespace StandIn
             var tmp = g.GetComponent<TextMeshProUGUI>();
             if (tmp != null && tmp.enabled)
                 Line(sb, path, tmp.text);
+            var img = g.GetComponent<Image>();
+            if (img != null && img.sprite != null)
+                Line(sb, path, "[" + img.sprite.name + "]");
+            var anim = g.GetComponent<Animator>();
+            if (anim != null && anim.parameters.Count > 0)
+                Line(sb, path, string.Join(" ", anim.parameters.Select(p => p.Key + "=" + p.Value)));
             var b = g.GetComponent<Button>();
             if (b != null && b.enabled)
             {

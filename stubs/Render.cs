@@ -119,7 +119,7 @@ namespace UnityEngine
     {
         [NonSerialized]
         public List<string> triggers = new List<string>();
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        internal readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public void SetTrigger(string name) => triggers.Add(name);
 

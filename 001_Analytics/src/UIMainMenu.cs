@@ -92,6 +92,7 @@ public class UIMainMenu : UIMenu
 		appController.onUpgradesChanged.AddListener(RefreshUpgrades);
 		appController.onCurrenciesChanged.AddListener(OnCurrencyChanged);
 		appController.onPlanetLoaded.AddListener(OnPlanetLoaded);
+		appController.onLevelChanged.AddListener(Show);
 		appController.coreGame.OnReachTarget.AddListener(OnReachedTarget);
 
 		InitPlanetButtons();

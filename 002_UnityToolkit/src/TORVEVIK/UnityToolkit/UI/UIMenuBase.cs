@@ -7,6 +7,8 @@ namespace TORVEVIK.UnityToolkit.UI
     {
         protected UIMenusController menuController;
         private Coroutine hiding;
+        // The length of the hide animation; 0 ends it on the next frame.
+        [SerializeField] private float hideDuration = 0;
 
         public void SetMenuController(UIMenusController controller)
         {
@@ -20,8 +22,8 @@ namespace TORVEVIK.UnityToolkit.UI
         }
 
         /// <summary>
-        /// Ends on the next frame, as the hide animation's end event does: "HideDone" is sent by
-        /// name, so a subclass's own HideDone runs.
+        /// Ends when the hide animation would, as its end event does: "HideDone" is sent by name,
+        /// so a subclass's own HideDone runs.
         /// </summary>
         public virtual void Hide()
         {
@@ -36,7 +38,7 @@ namespace TORVEVIK.UnityToolkit.UI
 
         private IEnumerator HideNextFrame()
         {
-            yield return null;
+            yield return hideDuration > 0 ? new WaitForSeconds(hideDuration) : null;
             hiding = null;
             gameObject.SendMessage("HideDone");
         }
