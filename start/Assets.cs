@@ -9,10 +9,11 @@ public static class Assets
 {
     // ---- Flight values and the planets' physics setup (H4, /work/flight-values.md) ----
     public const float GroundHeight = 50, SpawnHeight = 1, PlaneRadius = 0.5f, PlaneMass = 1, PlaneDrag = 0.25f;
-    // Targets on the ground along a straight throw: degrees from the start (22, 52 and 87 m of ground).
-    static readonly float[] TargetAngles = { 25, 60, 100 };
-    public static readonly Vector3 TargetZoneSize = new Vector3(12, 40, 12), WindSize = new Vector3(10, 30, 10);
-    public const float WindForce = 20, BalloonMinAltitude = 5, BalloonMaxAltitude = 15;
+    // Targets on the ground, in pairs: degrees along a straight throw from the start and to its right. A level-0 throw
+    // passes the first in its glide, under the zone's top; power and lift level 2 reach the second; the third takes a steer.
+    static readonly float[] TargetAngles = { 90, 0, 240, 0, 150, 20 };
+    public static readonly Vector3 TargetZoneSize = new Vector3(12, 15, 12), WindSize = new Vector3(10, 30, 10);
+    public const float WindForce = 20, BalloonMinAltitude = 3, BalloonMaxAltitude = 8;
 
     static void Flight(CoreGameDef d)
     {
@@ -40,7 +41,7 @@ public static class Assets
         d.liftLevels = new List<LiftLevelDef> { Lift(2), Lift(2.5f), Lift(3), Lift(3.5f), Lift(4) };
         d.postForwardForceDuration = 0.5f;
         d.blowLevels = new List<BlowLevelDef> { new BlowLevelDef { blowTime = 2 }, new BlowLevelDef { blowTime = 2.5f }, new BlowLevelDef { blowTime = 3 } };
-        // A level-0 throw flies 100 to 156 m (score 1 a metre): a good one passes level 0, a perfect one level 1 too.
+        // A level-0 throw flies 100 to 156 m (score 1 a metre), 156 to 191 m with the first target's wind: several levels.
         d.distLevels = new List<float> { 100, 130, 160, 200 };
         d.postDistInc = 50;
     }
@@ -174,21 +175,21 @@ public static class Assets
         };
     }
 
-    // A point at that height above the ground, that many degrees along the flight path (the start's forward).
-    public static Vector3 Around(float degrees, float height)
+    // A point at that height above the ground, that many degrees along the flight path (the start's forward) and to its right.
+    public static Vector3 Around(float degrees, float height, float right = 0)
     {
-        var a = degrees * Mathf.Deg2Rad;
-        return new Vector3(0, Mathf.Cos(a), Mathf.Sin(a)) * (GroundHeight + height);
+        float a = degrees * Mathf.Deg2Rad, b = right * Mathf.Deg2Rad;
+        return new Vector3(Mathf.Sin(b), Mathf.Cos(b) * Mathf.Cos(a), Mathf.Cos(b) * Mathf.Sin(a)) * (GroundHeight + height);
     }
 
     // A planet scene: its start and its targets, each with the camera spot that shows it unlocked.
     public static void BuildPlanet(int planet)
     {
         new GameObject("StartPos").AddComponent<StartPos>().transform.position = Around(0, SpawnHeight);
-        for (int i = 0; i < TargetAngles.Length - planet % 2; i++)
+        for (int i = 0; i < TargetAngles.Length / 2 - planet % 2; i++)
         {
             var t = new GameObject("Target" + (i + 1)).AddComponent<TargetPos>().transform;
-            t.position = Around(TargetAngles[i], 0);
+            t.position = Around(TargetAngles[2 * i], 0, TargetAngles[2 * i + 1]);
             t.up = t.position;
             CamSpot(t);
         }
