@@ -12,7 +12,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test starts the engine anew, in a save folder of its own.
-public abstract class EngineTest
+public abstract class EngineTest : IDisposable
 {
     protected readonly string folder = Path.Combine(Path.GetTempPath(), "paperplane-" + Guid.NewGuid().ToString("N"));
 
@@ -23,25 +23,17 @@ public abstract class EngineTest
         Host.persistentDataPath = folder;
     }
 
+    public void Dispose()
+    {
+        Host.Reset();
+        Directory.Delete(folder, true);
+    }
+
     protected static T Make<T>(string name, Transform parent = null) where T : Component
     {
         var go = new GameObject(name);
         go.transform.SetParent(parent, false);
         return go.AddComponent<T>();
-    }
-
-    protected static void Set(object target, string field, object value)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
     }
 }
 
@@ -55,9 +47,9 @@ public class PoolsManagerTests : EngineTest
         Host.RegisterScene("Pools", () =>
         {
             pools = Make<PoolsManager>("Pools");
-            Set(pools, "poolsContainer", new GameObject("Container").transform);
+            MainScene.Set(pools, "poolsContainer", new GameObject("Container").transform);
             prefab = Host.Prefab("Coin").AddComponent<PooledObject>();
-            Set(pools, "preloadPrefabs", new List<PoolsManager.PreloadPrefab> { new PoolsManager.PreloadPrefab { prefab = prefab, preloadCount = 2 } });
+            MainScene.Set(pools, "preloadPrefabs", new List<PoolsManager.PreloadPrefab> { new PoolsManager.PreloadPrefab { prefab = prefab, preloadCount = 2 } });
         });
         Host.Start("Pools");
     }
@@ -106,7 +98,7 @@ public class SavedDataTests : EngineTest
     SavedDataController Controller()
     {
         var controller = Make<SavedDataController>("Saved");
-        Set(controller, "dataPath", "save.json");
+        MainScene.Set(controller, "dataPath", "save.json");
         return controller;
     }
 
@@ -157,7 +149,7 @@ public class PauseControllerTests : EngineTest
         Assert.False(pause.Paused);
         Assert.Equal(1, resumed);
 
-        Set(pause, "resumingCountdown", 2);
+        MainScene.Set(pause, "resumingCountdown", 2);
         pause.Pause();
         pause.Resume();
         Assert.True(pause.Resuming && pause.Paused);
