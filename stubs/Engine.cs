@@ -255,8 +255,7 @@ namespace UnityEngine
         }
         public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -269,8 +268,6 @@ namespace UnityEngine
             var v = Quaternion.Inverse(lr) * ((parentT == null ? p : parentT.InverseTransformPoint(p)) - lp);
             return new Vector3(v.x / ls.x, v.y / ls.y, v.z / ls.z);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
         public int childCount { get { return children.Count; } }
@@ -310,7 +307,7 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin, anchorMax = new Vector2(1, 1), anchoredPosition, sizeDelta, pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMin, anchorMax = new Vector2(1, 1), anchoredPosition;
     }
 
     public class YieldInstruction { }
@@ -348,7 +345,6 @@ namespace UnityEngine
         internal static float frameDelta;
         internal static bool inFixed;
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : frameDelta; } }
-        public static int frameCount { get { return Engine.frame; } }
     }
 
     public static class Application

@@ -10,8 +10,6 @@ namespace UnityEngine
         public float farClipPlane = 1000f;
         [NonSerialized]
         public float[] layerCullDistances = new float[32];
-
-        public static Camera main => Array.Find(FindObjectsOfType<Camera>(), c => c.enabled);
     }
 
     public class Texture : Object
@@ -44,7 +42,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => floats[name] = value;
 
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
     }
 
     public class MaterialPropertyBlock
@@ -53,7 +50,6 @@ namespace UnityEngine
 
         public void SetColor(string name, Color value) => values[name] = value;
 
-        public Color GetColor(string name) => values.TryGetValue(name, out var v) ? (Color)v : default(Color);
     }
 
     public class Renderer : Component
@@ -125,15 +121,9 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => parameters[name] = value;
 
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
-
         public void SetInteger(string name, int value) => parameters[name] = value;
 
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
-
         public void SetFloat(string name, float value) => parameters[name] = value;
-
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0f;
     }
 
     public struct LayerMask
