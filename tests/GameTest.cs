@@ -7,10 +7,8 @@ using Xunit;
 
 // Runs the game as the start program joins it: its scene, its data, its commands, in a save folder of
 // the test's own.
-public abstract class GameTest : IDisposable
+public abstract class GameTest : EngineTest
 {
-    protected readonly string folder = Path.Combine(Path.GetTempPath(), "paperplane-" + Guid.NewGuid().ToString("N"));
-
     protected GameTest()
     {
         Boot();
@@ -27,12 +25,6 @@ public abstract class GameTest : IDisposable
     {
         Run("quit");
         Boot();
-    }
-
-    public void Dispose()
-    {
-        Host.Reset();
-        Directory.Delete(folder, true);
     }
 
     protected static AppController App { get { return AppController.instance; } }
