@@ -60,7 +60,7 @@ public class AdsTests : GameTest
         App.savedDataController.SavedData.lastLeaveTime = DateTime.UtcNow.AddMinutes(-10).Ticks;
         Run("foreground", "wait 1");
         Assert.Contains("IdleRewards/Coins: 10", Screen);
-        Run("tap Double", "wait 3");
+        Run("tap Double", "tap Double", "wait 3");
         Assert.Equal(20, App.GetCurrencies());
         Assert.DoesNotContain("IdleRewards/", Screen);
     }

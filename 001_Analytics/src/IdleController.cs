@@ -16,6 +16,7 @@ public class IdleController : MonoBehaviour
     private IdleConf conf;
     private bool checkPending;
     private bool hasPending;
+    private bool doubled;
     private SavedDataTU pending;
 
     public void SetConf(IdleConf conf)
@@ -72,6 +73,7 @@ public class IdleController : MonoBehaviour
         {
             pending = new SavedDataTU(SavedDataTUType.CURRENCY, (hasPending ? pending.count : 0) + count);
             hasPending = true;
+            doubled = false;
         }
     }
 
@@ -85,8 +87,14 @@ public class IdleController : MonoBehaviour
         return pending;
     }
 
+    // A pending reward is doubled once, however many videos end.
     public void DoubleRewards()
     {
+        if (doubled)
+        {
+            return;
+        }
+        doubled = true;
         pending.count *= 2;
     }
 
