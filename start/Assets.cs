@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class Assets
 {
-    // ---- Flight values and the planets' physics setup (H4, /work/flight-values.md) ----
+    // Flight values and the planets' physics setup.
     public const float GroundHeight = 50, SpawnHeight = 1, PlaneRadius = 0.5f, PlaneMass = 1, PlaneDrag = 0.25f;
     // Targets on the ground, in pairs: degrees along a straight throw from the start and to its right. A level-0 throw
     // passes the first in its glide, under the zone's top; power and lift level 2 reach the second; the third takes a steer.
@@ -45,7 +45,6 @@ public static class Assets
         d.distLevels = new List<float> { 100, 130, 160, 200 };
         d.postDistInc = 50;
     }
-    // ---- end of the flight values ----
 
     static PowerLevelDef Power(float start, float forward)
     {

@@ -199,6 +199,13 @@ public static class MainScene
             "skyboxCam", new Material { name = "Skybox" }, "groundSkyboxAirThick", 1f, "skySkyboxAirThick", 0.3f, "unlockTargetAnimDuration", 1f,
             "unlockMaxFov", 80f, "unlockCurve", ease, "gameoverAnimDuration", 1f, "gameOverPos", over, "gameoverCurve", ease,
             "groundFarClip", 200f, "airFarClip", 500f, "fogLen", 100f, "smallObjLayerName", "Default", "smallObjCullDist", 50f);
+        // The game camera's fog (CamFollower sets its distances); the UI camera draws the canvas without it.
+        RenderSettings.fog = true;
+        Obj<Camera>("UI Camera").gameObject.AddComponent<DisableFog>();
+        // The plane's shadow turns with it around the planet; its best-score effect faces the camera.
+        var shadow = Obj<FollowRotation>("PlaneShadow");
+        Set(shadow, "following", shadow.transform, "followed", plane, "world", world, "delta", new Vector3(0, 0, 90));
+        Set(fx.AddComponent<Common.FacingCamera>(), "cam", follower.cam);
 
         var dude = Obj<Dude>("Dude", spawn);
         dude.transform.localPosition = new Vector3(0, -1, -1);
@@ -209,6 +216,8 @@ public static class MainScene
         var zone = Host.Prefab("TargetZone");
         zone.AddComponent<PooledObject>();
         Assets.Zone(zone, Assets.TargetZoneSize);
+        zone.AddComponent<MeshRenderer>();
+        zone.AddComponent<ColorBlock>().Color = new Color(1, 0.8f, 0, 0.5f);
         var windGo = Host.Prefab("WindZone");
         windGo.AddComponent<PooledObject>();
         var wind = windGo.AddComponent<LocalWind>();

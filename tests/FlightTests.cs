@@ -78,6 +78,31 @@ public class FlightTests : GameTest
         WaitUntil(() => Core.GameOver);
     }
 
+    class FogProbe : MonoBehaviour
+    {
+        public bool fogInRender = true;
+
+        void OnPreRender() { fogInRender = RenderSettings.fog; }
+    }
+
+    [Fact]
+    public void ShadowFollowsThePlaneEffectFacesTheCameraZonesAreTintedAndTheUiCameraDropsTheFog()
+    {
+        var probe = GameObject.Find("UI Camera").AddComponent<FogProbe>();
+        Launch(0.6f);
+        Run("wait 2");
+        var toWorld = Core.world.transform.position - Plane.transform.position;
+        Assert.True(Vector3.Angle(GameObject.Find("PlaneShadow").transform.forward, toWorld) < 1);
+        WaitUntil(() => Core.GameOver);
+        Run("wait 2");
+        Assert.True(Quaternion.Angle(Plane.transform.Find("BestScoreFx").rotation, Core.cam.cam.transform.rotation) < 0.1f);
+        var block = new MaterialPropertyBlock();
+        UnityEngine.Object.FindObjectOfType<TargetCollider>().GetComponent<Renderer>().GetPropertyBlock(block);
+        Assert.Equal(new Color(1, 0.8f, 0, 0.5f), block.values["_Color"]);
+        Assert.True(RenderSettings.fog);
+        Assert.False(probe.fogInRender);
+    }
+
     [Fact]
     public void ATargetUnlocksForGoodItsWindLiftsLaterThrowsAndTheBalloonCounts()
     {
