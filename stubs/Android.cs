@@ -4,8 +4,10 @@ using UnityEngine;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : System.IDisposable
     {
+        public void Dispose() { }
+
         public void Call(string methodName, params object[] args) => StandIn.Activity.Call<object>(methodName, args);
 
         public T Call<T>(string methodName, params object[] args) => StandIn.Activity.Call<T>(methodName, args);

@@ -32,7 +32,10 @@ public class ProgressionTests : GameTest
         Throw(0.85f);
         var score = (long)Core.Score;
         Assert.True(score > App.GetTargetDist());
-        Run("tap Collect", "wait 2");
+        Run("tap Collect", "wait 0.1");
+        // Coins fresh from the pool run one move each.
+        Assert.All(Object.FindObjectsOfType<UIMoveToTarget>(), c => Assert.Single(Engine.coroutines, co => co.owner == c));
+        Run("wait 1.9");
         var coins = Coins;
         long level = 1, rewards = 0;
         for (; score > Game.Def.GetDistLevel(level - 1); level++)

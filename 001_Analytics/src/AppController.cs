@@ -140,7 +140,8 @@ public class AppController : MonoBehaviour
         coreGame.Clean();
         var activeScene = SceneManager.GetActiveScene();
 
-        for(var i=0; i<SceneManager.sceneCount; i++)
+        // From the last, as each unload shifts the scenes after it.
+        for(var i=SceneManager.sceneCount-1; i>=0; i--)
         {
             var scene = SceneManager.GetSceneAt(i);
             if (scene == activeScene)
@@ -797,6 +798,7 @@ public class AppController : MonoBehaviour
     public void RateAccepted()
     {
         savedDataController.SavedData.rateAskedLevel = -2;
+        savedDataController.SaveData();
     }
 
     public void Test()

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using TORVEVIK.UnityToolkit;
 using UnityEngine;
 
 /// <summary>
@@ -225,8 +226,8 @@ public class CamFollower : MonoBehaviour
         cam.fieldOfView = lastFOV;
 
         animated = false;
-        // Forces timeScale back to 1 even if something else changed it during the highlight.
-        Time.timeScale = 1;
+        // A pause during the highlight keeps time stopped; resuming restores it.
+        Time.timeScale = PauseController.instance.Paused ? 0 : 1;
         yield return null;
 
     }

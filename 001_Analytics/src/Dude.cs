@@ -21,4 +21,9 @@ public class Dude : MonoBehaviour
     {
         matInstance.mainTexture = skin.texture;
     }
+
+    private void OnDestroy()
+    {
+        Destroy(matInstance);
+    }
 }

@@ -103,10 +103,11 @@ public class UIGameOver : UIMenu
     /// </summary>
     public void Android_test(string method)
     {
-        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-
-        currentActivity.Call(method);
+        using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            currentActivity.Call(method);
+        }
     }
     public void Android_T(string method, params object[] objs)
     {

@@ -73,9 +73,9 @@ public class UIHUD : MonoBehaviour
 	private void Update()
 	{
 		// targetDistValue is only set by UpdateLevel; before the first planet load it is zero and
-		// the fill becomes infinite or NaN.
+		// the gauge stays empty.
 		float ratio = app.coreGame.Score;
-		distanceToTargetGauge.fillAmount = ratio / targetDistValue;
+		distanceToTargetGauge.fillAmount = targetDistValue > 0 ? ratio / targetDistValue : 0;
 
 		SetCounter(currentDistCont, currentDist, app.coreGame.Score, app.GetTargetDist());
 		SetCounter(bestDistCont, bestDist, app.GetBestScore(), app.GetTargetDist());

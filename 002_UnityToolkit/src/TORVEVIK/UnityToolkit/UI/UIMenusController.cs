@@ -92,18 +92,27 @@ namespace TORVEVIK.UnityToolkit.UI
         public void Update()
         {
             // On Android the back button arrives as Escape; its release calls the Java method
-            // "exit" on the current Unity activity.
+            // "exit" on the current Unity activity. Elsewhere there is no activity, so it quits.
             if (Input.GetKeyUp(KeyCode.Escape))
             {
-                Android_test("exit");
+                if (Application.platform == RuntimePlatform.Android)
+                {
+                    Android_test("exit");
+                }
+                else
+                {
+                    Application.Quit();
+                }
             }
         }
 
         public void Android_test(string method)
         {
-            AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            var currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
-            currentActivity.Call(method);
+            using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (var currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+            {
+                currentActivity.Call(method);
+            }
         }
     }
 }

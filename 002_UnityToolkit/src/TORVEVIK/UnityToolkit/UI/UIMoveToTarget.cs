@@ -19,6 +19,7 @@ namespace TORVEVIK.UnityToolkit.UI
         [SerializeField] private AnimationCurve yCurve = default;
         [SerializeField] bool destroyOnEnd = false;
         [SerializeField] bool autoStart = true;
+        private bool started = false;
 
         void Start()
         {
@@ -28,6 +29,7 @@ namespace TORVEVIK.UnityToolkit.UI
             {
                 StartMove();
             }
+            started = true;
         }
 
         public void StartMove()
@@ -79,11 +81,15 @@ namespace TORVEVIK.UnityToolkit.UI
         }
 
         /// <summary>
-        /// Starts a move each time the object is enabled, which covers reuse from the pool.
+        /// Starts a move each time the object is enabled again, which covers reuse from the pool;
+        /// the first enable is left to Start.
         /// </summary>
         public void OnEnable()
         {
-            StartCoroutine(MoveAnim());
+            if (started)
+            {
+                StartCoroutine(MoveAnim());
+            }
         }
 
         public void OnRelease()
