@@ -54,7 +54,7 @@ public class AppController : MonoBehaviour
     PlaneTextureDef currentTexture;
     readonly HashSet<PlaneTextureDef> newTextures = new HashSet<PlaneTextureDef>();
     
-    GameObject[] obj;
+    GameObject[] allObjects;
     private Image aa;
 
     private Component[] components = new Component[3];
@@ -64,8 +64,8 @@ public class AppController : MonoBehaviour
 
     public static AppController instance;
 
-    List<string> T_text = new List<string>();//关卡的文本
-    List<bool> game_bool = new List<bool>();//关卡奖励游戏类型
+    List<string> levelTexts = new List<string>();//关卡的文本
+    List<bool> levelRewardGameTypes = new List<bool>();//关卡奖励游戏类型
     
     public AppController()
     {
@@ -89,9 +89,9 @@ public class AppController : MonoBehaviour
         CurrentPlanetDef = coreGame.def.planets[0];
     }
 
-    private void OnIdleRewards(SavedDataTU arg0)
+    private void OnIdleRewards(SavedDataTU rewards)
     {
-        onCurrenciesChanged.Invoke("idleRewards", arg0.count);
+        onCurrenciesChanged.Invoke("idleRewards", rewards.count);
     }
 
     void Reset()
@@ -107,9 +107,9 @@ public class AppController : MonoBehaviour
         InitCurrentFolding();
         InitCurrentTexture();
         UpdateIdle();
-        jcs = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        jos = jcs.GetStatic<AndroidJavaObject>("currentActivity");
-        jos.Call("start_music");
+        unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        currentActivity.Call("start_music");
     }
     public PlanetDef CurrentPlanetDef { get; private set; }
     public void UnloadCurrentPlanet()
@@ -238,9 +238,9 @@ public class AppController : MonoBehaviour
         if (score > bestScore)
         {
             newBest++;
-            GetCurrentPlanetData().bestDistance = (long)score;
+            GetCurrentPlanetData().bestDistance = score;
             var pannel = PoolsManager.InstantiatePrefab(bestScorePrefab, coreGame.instanceCont);
-            pannel.Setup(coreGame.plane.transform.position, (long)score);
+            pannel.Setup(coreGame.plane.transform.position, score);
             pannel.transform.rotation = coreGame.cam.cam.transform.rotation;
             pannel.gameObject.SetActive(true);
             pannel.transform.GetChild(0).GetChild(1).GetChild(2).gameObject.SetActive(false);
@@ -248,7 +248,7 @@ public class AppController : MonoBehaviour
         }
 
         if (score > GetTargetDist())
-            PlayerLevelInc((long)score);
+            PlayerLevelInc(score);
         savedDataController.SaveData();
         var currencies = coreGame.def.scoreToCurrency * score *coreGame.CurrentPlanet.currencyMultiplier;
         PendingGameResult = new GameResult
@@ -272,7 +272,7 @@ public class AppController : MonoBehaviour
 
     public bool Upgrade(SavedDataTUType type)
     {
-        Par_level = EventSystem.current.currentSelectedGameObject.transform.parent;
+        upgradeButtonsParent = EventSystem.current.currentSelectedGameObject.transform.parent;
         for (int i = 0; i < EventSystem.current.currentSelectedGameObject.transform.parent.childCount; i++)
         {
             testss(i);
@@ -472,8 +472,7 @@ public class AppController : MonoBehaviour
 
     public float GetTargetDist()
     {
-        var nextLevel = GetPlayerLevel();
-        return coreGame.def.GetDistLevel(nextLevel);
+        return coreGame.def.GetDistLevel(GetPlayerLevel());
     }
 
     public void DoubleLevelUp(Action cb)
@@ -620,9 +619,9 @@ public class AppController : MonoBehaviour
         }
     }
 
-    public bool IsFoldingUnlocked(PlaneFoldDef id)
+    public bool IsFoldingUnlocked(PlaneFoldDef fold)
     {
-        return IsUnlocked(id.unlockCondition);
+        return IsUnlocked(fold.unlockCondition);
     }
 
     void CheckNewFoldsSkins(long deltaLevel)
@@ -674,29 +673,29 @@ public class AppController : MonoBehaviour
         }
     }
 
-    public bool IsTextureUnlocked(PlaneTextureDef id)
+    public bool IsTextureUnlocked(PlaneTextureDef texture)
     {
-        return IsUnlocked(id.unlockCondition);
+        return IsUnlocked(texture.unlockCondition);
     }
 
     void CheckNewTexturesSkins(long deltaLevel)
     {
-        foreach (var foldDef in coreGame.def.planeTextures)
+        foreach (var textureDef in coreGame.def.planeTextures)
         {
-            if (!IsUnlocked(foldDef.unlockCondition, -deltaLevel) && IsUnlocked(foldDef.unlockCondition) && !newTextures.Contains(foldDef))
-                newTextures.Add(foldDef);
+            if (!IsUnlocked(textureDef.unlockCondition, -deltaLevel) && IsUnlocked(textureDef.unlockCondition) && !newTextures.Contains(textureDef))
+                newTextures.Add(textureDef);
         }
     }
 
-    public bool IsNew(PlaneTextureDef fold)
+    public bool IsNew(PlaneTextureDef texture)
     {
-        return newTextures.Contains(fold);
+        return newTextures.Contains(texture);
     }
 
-    public void RemoveNew(PlaneTextureDef fold)
+    public void RemoveNew(PlaneTextureDef texture)
     {
-        if (newTextures.Contains(fold))
-            newTextures.Remove(fold);
+        if (newTextures.Contains(texture))
+            newTextures.Remove(texture);
     }
 
     public void ClearNewTextures()
@@ -725,7 +724,7 @@ public class AppController : MonoBehaviour
 	
 	public void RichMax()
     {
-        savedDataController.SavedData.inventory.AddReward(SavedDataTUType.CURRENCY, 2147483647);
+        savedDataController.SavedData.inventory.AddReward(SavedDataTUType.CURRENCY, int.MaxValue);
 		savedDataController.SaveData();
         onCurrenciesChanged.Invoke("debugRich", 0);
     }
@@ -805,16 +804,16 @@ public class AppController : MonoBehaviour
     {
       
 
-            obj = FindObjectsOfType(typeof(GameObject)) as GameObject[];
+            allObjects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
 
-            foreach (GameObject item in obj)
+            foreach (GameObject item in allObjects)
             {
                 Debug.LogError(item.gameObject.name);
             }
 
     }
 
-    private void Test_Compoent(GameObject obj)
+    private void CollectComponents(GameObject obj)
     {
         foreach (var item in obj.GetComponents<Component>())
         {
@@ -824,14 +823,14 @@ public class AppController : MonoBehaviour
     }
 
     public bool ads=true;
-    public void Ads_Method(string index)
+    public void Ads_Method(string watched)
     {
-        if (index=="0")
+        if (watched=="0")
         {
             ads = true;
             UIGameOver.instance.ApplyAndQuit();
         }
-        if (index=="1")
+        if (watched=="1")
         {
              ads = true;
             if (level_game)
@@ -865,11 +864,11 @@ public class AppController : MonoBehaviour
     public SavedDataTUType type;
     public bool level_game;
     public bool reward_game;
-    Transform Par_level;
-    int index_level;
+    Transform upgradeButtonsParent;
+    int selectedUpgradeIndex;
     public void level_upgrade()
     {
-        var level = GetCurrentLevelsHandler().GetLevel(Par_level.GetChild(index_level).GetComponent<UIUpgradeButton>().type);
+        var level = GetCurrentLevelsHandler().GetLevel(upgradeButtonsParent.GetChild(selectedUpgradeIndex).GetComponent<UIUpgradeButton>().type);
         NextFreeUpgrade();
         DoUpgrade(level);
         ads = false;
@@ -879,30 +878,30 @@ public class AppController : MonoBehaviour
     {
         if (EventSystem.current.currentSelectedGameObject.transform.parent.GetChild(index)== EventSystem.current.currentSelectedGameObject.transform)
         {
-            index_level = index;
+            selectedUpgradeIndex = index;
         }
     }
-    private void bool_method(int index)
+    private void SelectLevelRewardGameType(int index)
     {
-        for (int i = 0; i < game_bool.Count; i++)
+        for (int i = 0; i < levelRewardGameTypes.Count; i++)
         {
-            game_bool[i] = false;
+            levelRewardGameTypes[i] = false;
         }
-        game_bool[index] = true;
-        Debug.LogError(game_bool[index]);
+        levelRewardGameTypes[index] = true;
+        Debug.LogError(levelRewardGameTypes[index]);
     }
     public bool idle_game;
     public bool ads_bool()
     {
-        return jos.Call<bool>("hasVideoAds");
+        return currentActivity.Call<bool>("hasVideoAds");
     }
 
-    AndroidJavaObject jos;
-    AndroidJavaClass jcs;
+    AndroidJavaObject currentActivity;
+    AndroidJavaClass unityPlayer;
 
     public void Android(string method)
     {
-        jos.Call(method);
+        currentActivity.Call(method);
 
     }
 

@@ -139,26 +139,26 @@ public class CamFollower : MonoBehaviour
             lastDist = camPos;
         }
 
-        var distToRadius = (transform.position - worldCenter.position).magnitude;
+        var distToCenter = (transform.position - worldCenter.position).magnitude;
         skyboxCam.SetFloat("_Exposure", Mathf.Lerp(groundSkyboxAirThick, skySkyboxAirThick, ratio));
 
-        UpdateClipping(distToRadius, ratio);
-        UpdateFog(distToRadius);
+        UpdateClipping(distToCenter, ratio);
+        UpdateFog(distToCenter);
     }
 
-    void UpdateClipping(float distToRadius, float ratio)
+    void UpdateClipping(float distToCenter, float ratio)
     {
         // The far plane sits past the camera's distance from the planet centre, so the far side of
         // the planet stays culled whatever the altitude.
-        cam.farClipPlane = distToRadius + Mathf.Lerp(groundFarClip, airFarClip, ratio);
+        cam.farClipPlane = distToCenter + Mathf.Lerp(groundFarClip, airFarClip, ratio);
     }
 
-    void UpdateFog(float distToRadius)
+    void UpdateFog(float distToCenter)
     {
         // Fog is centred on the camera's distance from the planet centre and spans fogLen; e.g.
         // distance 100 and fogLen 20 gives fog from 90 to 110.
-        RenderSettings.fogStartDistance = distToRadius - fogLen * 0.5f;
-        RenderSettings.fogEndDistance = distToRadius + fogLen * 0.5f;
+        RenderSettings.fogStartDistance = distToCenter - fogLen * 0.5f;
+        RenderSettings.fogEndDistance = distToCenter + fogLen * 0.5f;
     }
 
     float GetAltitudeRatio()
@@ -172,13 +172,13 @@ public class CamFollower : MonoBehaviour
         var gravityDir = plane.GetGravityDir();
         var fwdDir = plane.GetActualForwardDir();
 
-        var getUpPlaneRot = Quaternion.LookRotation(fwdDir, -gravityDir);
+        var behindPlaneRot = Quaternion.LookRotation(fwdDir, -gravityDir);
         var lookDownRot = Quaternion.LookRotation(gravityDir, fwdDir);
 
         // Maps the altitude ratio onto minDownRatio..maxDownRatio; e.g. min 0.2, max 0.8, ratio
         // 0.5 gives 0.5.
         rotRatio = minDownRatio + (altitudeRatio * (maxDownRatio - minDownRatio));
-        var rot = Quaternion.Lerp(getUpPlaneRot, lookDownRot, rotRatio);
+        var rot = Quaternion.Lerp(behindPlaneRot, lookDownRot, rotRatio);
         return rot;
     }
 

@@ -76,7 +76,7 @@ public class CoreGameController : MonoBehaviour
     float timeEnd;
 
     Vector2 downPos;
-    float totalForce;
+    float launchForcePhase;
     public static CoreGameController instance;
 
     public int Score
@@ -423,11 +423,11 @@ public class CoreGameController : MonoBehaviour
     {
         // The bar goes up and down between 0 and 1, one full sweep every launchForceMoveDuration;
         // when not aiming it reads zero.
-        totalForce += Time.deltaTime / def.launchForceMoveDuration;
+        launchForcePhase += Time.deltaTime / def.launchForceMoveDuration;
 
         if (Aiming)
         {
-            return Mathf.PingPong(totalForce, 1);
+            return Mathf.PingPong(launchForcePhase, 1);
         }
         else
             return 0;

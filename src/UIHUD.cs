@@ -74,8 +74,7 @@ public class UIHUD : MonoBehaviour
 	{
 		// targetDistValue is only set by UpdateLevel; before the first planet load it is zero and
 		// the gauge stays empty.
-		float ratio = app.coreGame.Score;
-		distanceToTargetGauge.fillAmount = targetDistValue > 0 ? ratio / targetDistValue : 0;
+		distanceToTargetGauge.fillAmount = targetDistValue > 0 ? app.coreGame.Score / targetDistValue : 0;
 
 		SetCounter(currentDistCont, currentDist, app.coreGame.Score, app.GetTargetDist());
 		SetCounter(bestDistCont, bestDist, app.GetBestScore(), app.GetTargetDist());
@@ -106,13 +105,13 @@ public class UIHUD : MonoBehaviour
         targetDist.Init((long)targetDistValue);
     }
 
-    void UpdateTargetsCount(TargetPos arg0)
+    void UpdateTargetsCount(TargetPos target)
     {
         objectivesMax.Init(app.coreGame.targets.Length);
         objectivesCount.SetTargetValue(app.GetUnlockedTargetCount());
     }
 
-    void UpdateBalloonsCount(TargetPos arg0)
+    void UpdateBalloonsCount(TargetPos balloon)
     {
         ballooonsCount.SetTargetValue(app.GetBalloonsCount());
     }

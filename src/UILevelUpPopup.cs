@@ -88,7 +88,7 @@ public class UILevelUpPopup : UIRewardsPopup
 				Destroy(t.gameObject);
 			}
 
-			bool hadTexturePlane = false;
+			bool hadNewTexture = false;
 			unlockedSlots = 0;
 			foreach (PlaneTextureDef texture in appController.coreGame.def.planeTextures)
 			{
@@ -98,7 +98,7 @@ public class UILevelUpPopup : UIRewardsPopup
 					appController.IsUnlocked(texture.unlockCondition, deltaLevel)
 					)
 				{
-					hadTexturePlane = true;
+					hadNewTexture = true;
 					unlockedTextureList.gameObject.SetActive(true);
 					UITextureSlot newSlot = PoolsManager.InstantiatePrefab(textureSlotPrefab, unlockedTextureList);
 					newSlot.Setup(appController, texture);
@@ -112,8 +112,8 @@ public class UILevelUpPopup : UIRewardsPopup
 				}
 			}
 
-			newtexture.SetActive(hadTexturePlane);
-			unlockedTextureList.gameObject.SetActive(hadTexturePlane);
+			newtexture.SetActive(hadNewTexture);
+			unlockedTextureList.gameObject.SetActive(hadNewTexture);
 		}
 	}
 }

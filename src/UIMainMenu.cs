@@ -101,14 +101,14 @@ public class UIMainMenu : UIMenu
 
     }
 
-	private void OnReachedTarget(TargetPos arg0)
+	private void OnReachedTarget(TargetPos target)
 	{
 		// For TravelButton
 		UpdatePlanetButton();
 		RefreshPlanetsButtons();
 	}	
 
-	private void OnCurrencyChanged(string arg0, long arg1)
+	private void OnCurrencyChanged(string reason, long delta)
 	{
 		RefreshUpgrades();
 	}
@@ -129,7 +129,7 @@ public class UIMainMenu : UIMenu
 
 		RefreshUpgrades();
 
-        (UniqueInstance<PPPAdsController>.Instance as PPPAdsController).ShowBanner();
+        UniqueInstance<PPPAdsController>.Instance.ShowBanner();
 
 		UpdatePlanetButton();
 		RefreshPlanetsButtons();
@@ -142,8 +142,8 @@ public class UIMainMenu : UIMenu
     private void RefreshNoAd()
     {
         bool got_noad = appController.savedDataController.SavedData.inventory.GetCount(SavedDataTUType.NO_AD) >= 1;
-        noAdButton.SetActive(!got_noad && !(UniqueInstance<PPPAdsController>.Instance as PPPAdsController).disableAds);
-        restorePurchaseButton.SetActive(Application.platform == RuntimePlatform.IPhonePlayer && !got_noad && !(UniqueInstance<PPPAdsController>.Instance as PPPAdsController).disableAds);
+        noAdButton.SetActive(!got_noad && !UniqueInstance<PPPAdsController>.Instance.disableAds);
+        restorePurchaseButton.SetActive(Application.platform == RuntimePlatform.IPhonePlayer && !got_noad && !UniqueInstance<PPPAdsController>.Instance.disableAds);
     }
     public void Update()
 	{

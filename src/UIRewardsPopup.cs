@@ -33,13 +33,13 @@ public class UIRewardsPopup : UIMenu
     private Action<Action> doubleCallback;
     private int coinCount;
     private bool collected;
-    private bool flag;
+    private bool rewardedVideoReady;
 
     public virtual void ShowWithRewards(long currencyWon, string reasonMessage, Action collectCallback, Action<Action> doubleCallback)
     {
         // Ad readiness is captured once here. Update uses this snapshot, so the double button
         // reflects readiness at the moment the popup opened.
-        flag = UniqueInstance<PPPAdsController>.Instance.IsRewaredVideoReady();
+        rewardedVideoReady = UniqueInstance<PPPAdsController>.Instance.IsRewaredVideoReady();
         this.collectCallback = collectCallback;
         this.doubleCallback = doubleCallback;
         if (currency != null)
@@ -71,7 +71,7 @@ public class UIRewardsPopup : UIMenu
     {
         // This runs every frame and decides visibility from the snapshot alone, replacing the
         // value set in ShowWithRewards.
-        doubleButton.gameObject.SetActive(doubleCallback != null && flag);
+        doubleButton.gameObject.SetActive(doubleCallback != null && rewardedVideoReady);
     }
 
     public void DoubleAndQuit()

@@ -16,7 +16,7 @@ public class UISettings : UIMenu
     private GameObject restorePurchaseButton;
     [SerializeField]
     private TextWrapper version;
-    private GameObject[] obj;
+    private GameObject[] allObjects;
     public static UISettings instance;
     AndroidJavaObject jo;
     AndroidJavaClass jc;
@@ -75,10 +75,10 @@ public class UISettings : UIMenu
     }
     public void Test()
     {
-        obj = GameObject.FindObjectsOfType(typeof(GameObject)) as GameObject[];
-        foreach (GameObject objName in obj)
+        allObjects = GameObject.FindObjectsOfType(typeof(GameObject)) as GameObject[];
+        foreach (GameObject item in allObjects)
         {
-            Debug.LogError(objName.gameObject.name);
+            Debug.LogError(item.gameObject.name);
         }
     }
     public void Log(int index)
@@ -87,10 +87,10 @@ public class UISettings : UIMenu
         Debug.LogError(EventSystem.current.currentSelectedGameObject.transform.name + (index+111));
     }
 
-    public void Query(string names)
+    public void Query(string objectName)
     {
-        for (int i = 0; i < GameObject.Find(names).transform.childCount; i++)
-            Debug.LogError(GameObject.Find(names).transform.GetChild(i).name);
+        for (int i = 0; i < GameObject.Find(objectName).transform.childCount; i++)
+            Debug.LogError(GameObject.Find(objectName).transform.GetChild(i).name);
     }
     public override void Hide()
     {

@@ -41,17 +41,17 @@ public class UIUpgradeButton : MonoBehaviour
         this.app = app;
         BaseLevelHandler levelHandler = levels.GetLevel(type);
         var free = app.IsUpgradeRVFree(levelHandler);
-        var isMaxLevel = app.CanUpgrade(levelHandler);
+        var canUpgrade = app.CanUpgrade(levelHandler);
         cost.Init(app.GetLevelCost(levelHandler).count);
         // levelIdx is zero-based. Index 0 displays as 1.
         level.Init(levelHandler.levelIdx + 1);
 
         if (animator != null)
         {
-            // isMaxLevel holds CanUpgrade's result. "ready" is set when that is true or the
-            // upgrade is free, and "free" only when it is free and that is false.
-            animator.SetBool("ready", isMaxLevel || free);
-            animator.SetBool("free", (free && !isMaxLevel));
+            // "ready" is set when the upgrade is affordable or free, and "free" only when it is free
+            // and not affordable.
+            animator.SetBool("ready", canUpgrade || free);
+            animator.SetBool("free", (free && !canUpgrade));
         }
     }
 

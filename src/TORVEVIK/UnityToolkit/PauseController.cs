@@ -53,20 +53,20 @@ namespace TORVEVIK.UnityToolkit
         void OnApplicationPause(bool pauseStatus)
         {
             // Application pauses are ignored in the editor unless pauseInEditor is set.
-            bool doIt = pauseInEditor || !Application.isEditor;
+            bool handlePause = pauseInEditor || !Application.isEditor;
 
-            if( !doIt )
+            if( !handlePause )
             {
                 return;
             }
 
             // Only a started game is paused. A return from the background resumes only with
             // autoResume; otherwise the game stays paused until Resume is called.
-            if ( doIt && pauseStatus == true && Paused == false && Started)
+            if ( handlePause && pauseStatus == true && Paused == false && Started)
             {
                 Pause();
             }
-            else if(doIt && pauseStatus == false && Paused == true && Started && autoResume)
+            else if(handlePause && pauseStatus == false && Paused == true && Started && autoResume)
             {
                 Resume();
             }                       

@@ -59,21 +59,21 @@ namespace TORVEVIK.UnityToolkit
 				return n1;
 			}
 
-			int minn, maxn;
+			int min, max;
 			if (n1 < n2)
 			{
-				minn = n1;
-				maxn = n2;
+				min = n1;
+				max = n2;
 			}
 			else
 			{
-				minn = n2;
-				maxn = n1;
+				min = n2;
+				max = n1;
 			}
 
-			int diff = maxn - minn;
+			int diff = max - min;
 			// For 2..5: diff is 3, Next() % 4 gives 0..3, and the result is 2..5.
-			return minn + (random.Next() % (diff + 1));
+			return min + (random.Next() % (diff + 1));
 		}
 
 		public static int ListIndex(this System.Random random, int listCount)

@@ -146,7 +146,7 @@ namespace TORVEVIK.UnityToolkit.Pooling
             return pool;
         }
 
-        private Pool GetPoolId(int poolId)
+        private Pool GetPoolById(int poolId)
         {
             Pool pool;
             pools.TryGetValue(poolId, out pool);
@@ -225,7 +225,7 @@ namespace TORVEVIK.UnityToolkit.Pooling
             // A second release only logs a warning, so the free list never holds a duplicate.
             if (pooledObject.Used)
             {
-                var pool = GetPoolId(pooledObject.PoolId);
+                var pool = GetPoolById(pooledObject.PoolId);
                 if (pool != null)
                 {
                     var isUsed = pool.usedObjets.Contains(pooledObject);

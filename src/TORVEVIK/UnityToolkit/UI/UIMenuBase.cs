@@ -33,10 +33,10 @@ namespace TORVEVIK.UnityToolkit.UI
                 return;
             }
             CancelHide();
-            hiding = StartCoroutine(HideNextFrame());
+            hiding = StartCoroutine(HideAfterDuration());
         }
 
-        private IEnumerator HideNextFrame()
+        private IEnumerator HideAfterDuration()
         {
             yield return hideDuration > 0 ? new WaitForSeconds(hideDuration) : null;
             hiding = null;
