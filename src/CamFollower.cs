@@ -178,8 +178,7 @@ public class CamFollower : MonoBehaviour
         // Maps the altitude ratio onto minDownRatio..maxDownRatio; e.g. min 0.2, max 0.8, ratio
         // 0.5 gives 0.5.
         rotRatio = minDownRatio + (altitudeRatio * (maxDownRatio - minDownRatio));
-        var rot = Quaternion.Lerp(behindPlaneRot, lookDownRot, rotRatio);
-        return rot;
+        return Quaternion.Lerp(behindPlaneRot, lookDownRot, rotRatio);
     }
 
     public void ShowUnlockTargeto(TargetPos target)

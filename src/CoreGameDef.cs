@@ -226,8 +226,7 @@ public class CoreGameDef : ScriptableObject
     /// </summary>
     public SavedDataTU GetPostCostLevel(SavedDataTU lastLevel, long deltaLevel)
     {
-        var tu = new SavedDataTU(lastLevel.type, lastLevel.count + deltaLevel * postCostQtyInc);
-        return tu;
+        return new SavedDataTU(lastLevel.type, lastLevel.count + deltaLevel * postCostQtyInc);
     }
 
     #endregion
@@ -237,8 +236,7 @@ public class CoreGameDef : ScriptableObject
 
     public float GetPostDistLevel(float lastLevel, long deltaLevel)
     {
-        var dist = lastLevel + deltaLevel * postDistInc;
-        return dist;
+        return lastLevel + deltaLevel * postDistInc;
     }
 
     public float GetDistLevel(long level)
@@ -257,8 +255,7 @@ public class CoreGameDef : ScriptableObject
     /// </summary>
     public SavedDataTU GetPostRewardLevel(SavedDataTU lastLevel, long deltaLevel)
     {
-        var tu = new SavedDataTU(lastLevel.type, lastLevel.count + deltaLevel * postRewardInc);
-        return tu;
+        return new SavedDataTU(lastLevel.type, lastLevel.count + deltaLevel * postRewardInc);
     }
 
     #endregion

@@ -22,8 +22,7 @@ public class DistanceScorer : MonoBehaviour
     {
         // Projects the position onto a sphere of radius groundHeight around the world centre, so
         // altitude changes add no distance.
-        var groundPos = (transform.position - world.transform.position).normalized * coreDef.groundHeight;
-        return groundPos;
+        return (transform.position - world.transform.position).normalized * coreDef.groundHeight;
     }
 
     public void FixedUpdate()

@@ -50,8 +50,7 @@ public class LocalWind : MonoBehaviour
         foreach (var part in parts)
         {
             var shape = part.shape;
-            var scale = new Vector3(size.x, size.z, 0.1f);
-            shape.scale = scale;
+            shape.scale = new Vector3(size.x, size.z, 0.1f);
 
             var main = part.main;
             main.startSpeed = partSpeed;

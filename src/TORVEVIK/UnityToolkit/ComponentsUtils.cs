@@ -35,9 +35,7 @@ namespace TORVEVIK.UnityToolkit
         /// </summary>
         public static ComponentToFind GetRequiredComponent<ComponentToFind>(this Component parent)
         {
-            var componentToFind = parent.GetComponent<ComponentToFind>();
-
-            return componentToFind;
+            return parent.GetComponent<ComponentToFind>();
         }
     }
 }

@@ -10,8 +10,7 @@ namespace TORVEVIK.UnityToolkit
         {
             // Joined with "/" on every platform. Any subfolders in subPath must already exist for
             // a save to succeed.
-            var fullPath = Application.persistentDataPath + "/" + subPath;
-            return fullPath;
+            return Application.persistentDataPath + "/" + subPath;
         }
 
         public static bool LoadData<T>(string subPath, out T obj)

@@ -101,8 +101,7 @@ namespace TORVEVIK.UnityToolkit
 			var range = (double)max - (double)min;
 			var sample = random.NextDouble();
 			var scaled = (sample * range) + min;
-			var f = (float)scaled;
-			return f;
+			return (float)scaled;
 		}
 
 	}

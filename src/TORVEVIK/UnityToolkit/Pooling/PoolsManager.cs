@@ -228,8 +228,7 @@ namespace TORVEVIK.UnityToolkit.Pooling
                 var pool = GetPoolById(pooledObject.PoolId);
                 if (pool != null)
                 {
-                    var isUsed = pool.usedObjets.Contains(pooledObject);
-                    if (isUsed)
+                    if (pool.usedObjets.Contains(pooledObject))
                     {
                         pool.usedObjets.Remove(pooledObject);
                     }
