@@ -342,13 +342,12 @@ public static class MainScene
         var newPlanet = Popup<UINewPlanet>("NewPlanet", root, "Welcome to a new planet!", p => p.Hide, "OK");
 
         var ups = Ui("Upgrades", m).transform;
-        var tutos = new[] { "Drag to aim", "Tap to throw!", "Upgrade your plane!" };
         Set(main, "score", Tw("BestScore", m), "lastLevel", Tw("Level", m), "version", Tw("Version", m),
             "powerUpgrade", Upgrade("PowerUpgrade", ups, SavedDataTUType.POWER_LEVEL), "liftUpgrade", Upgrade("LiftUpgrade", ups, SavedDataTUType.LIFT_LEVEL),
             "blowUpgrade", Upgrade("BlowUpgrade", ups, SavedDataTUType.BLOW_LEVEL), "idleUpgrade", Upgrade("IdleUpgrade", ups, SavedDataTUType.IDLE_LEVEL),
             "rewardsPopup", idleRewards, "levelUpPopup", levelUp, "quitPopup", quit, "settings", settings, "skins", skins, "uiRate", rate,
             "idleRewardReasonTxt", "idle_rewards", "levelUpMessage", "Level up! ({0})",
-            "aimTuto", Txt("AimTuto", m, tutos[0]).gameObject, "launchTuto", Txt("LaunchTuto", m, tutos[1]).gameObject, "upgradeTuto", Txt("UpgradeTuto", m, tutos[2]).gameObject,
+            "aimTuto", Txt("AimTuto", m, "Drag to aim").gameObject, "launchTuto", Txt("LaunchTuto", m, "Tap to throw!").gameObject, "upgradeTuto", Txt("UpgradeTuto", m, "Upgrade your plane!").gameObject,
             "powerGauge", Ui("PowerGauge", m).transform, "noAdButton", Btn("NoAds", m).gameObject, "restorePurchaseButton", Btn(Ui("Restore", m, false)).gameObject,
             "switchPlanetButton", PlanetButton(Ui("Travel", m)), "planetButtonPrefab", PlanetButton(Prefab("PlanetButton")), "planetButtonsCont", Ui("Planets", m).transform,
             "lockedPlanetPopup", locked, "unlockedPlanetPopup", unlocked, "newPlanetPopup", newPlanet);

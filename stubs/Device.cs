@@ -113,9 +113,8 @@ namespace StandIn
             if (b != null && b.enabled)
             {
                 var l = Label(g);
-                var a = g.GetComponent<Animator>();
                 sb.AppendLine("[button] " + g.name + (string.IsNullOrEmpty(l) || l == g.name ? "" : " \"" + l + "\"")
-                    + (a == null ? "" : string.Concat(a.parameters.Where(p => true.Equals(p.Value)).Select(p => " (" + p.Key + ")"))));
+                    + (anim == null ? "" : string.Concat(anim.parameters.Where(p => true.Equals(p.Value)).Select(p => " (" + p.Key + ")"))));
             }
             var tg = g.GetComponent<Toggle>();
             if (tg != null && tg.enabled)

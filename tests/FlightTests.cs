@@ -5,7 +5,7 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 
-// Jobs 2, 3, 4, 14 and 22: the throw, its targets, balloon and winds, the game over, the HUD and the camera.
+// The throw, its targets, balloon and winds, the game over, the HUD and the camera.
 public class FlightTests : GameTest
 {
     static Plane Plane { get { return Core.plane; } }

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 5, 6, 8-12, 16 and 20: progression and menus, as a player (or a debug menu) uses them.
+// Progression and menus, as a player (or a debug menu) uses them.
 public class ProgressionTests : GameTest
 {
     static long Coins { get { return App.GetCurrencies(); } }
@@ -30,7 +30,7 @@ public class ProgressionTests : GameTest
     public void AFarThrowRaisesSeveralLevelsAndCollectPaysTheSummedRewardsOnce()
     {
         Throw(0.85f);
-        var score = (long)Core.Score;
+        var score = Core.Score;
         Assert.True(score > App.GetTargetDist());
         Run("tap Collect", "wait 0.1");
         // Coins fresh from the pool run one move each.
@@ -82,7 +82,7 @@ public class ProgressionTests : GameTest
         Assert.Equal(100000 - 4 * 20, Coins);
         Shows("HUD/Coins: 99920");
         var levels = App.GetCurrentLevelsHandler();
-        Assert.Equal(new[] { 1, 1, 1, 1 }, new BaseLevelHandler[] { levels.PowerLevel, levels.LiftLevel, levels.BlowLevel, levels.IdleLevel }.Select(l => (int)l.levelIdx));
+        Assert.Equal(new[] { 1, 1, 1, 1 }, new BaseLevelHandler[] { levels.PowerLevel, levels.LiftLevel, levels.BlowLevel, levels.IdleLevel }.Select(l => l.levelIdx));
     }
 
     [Fact]
