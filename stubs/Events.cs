@@ -46,11 +46,6 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        protected void Remove(Delegate call)
-        {
-            calls.Remove(call);
-        }
-
         public void RemoveAllListeners()
         {
             calls.Clear();
@@ -78,7 +73,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
 
         public void Invoke()
         {
@@ -92,7 +86,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0)
         {
@@ -106,7 +99,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
 
         public void Invoke(T0 arg0, T1 arg1)
         {
@@ -135,11 +127,6 @@ namespace UnityEditor.Events
         }
 
         public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument)
-        {
-            unityEvent.AddPersistent(call, new object[] { argument });
-        }
-
-        public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument)
         {
             unityEvent.AddPersistent(call, new object[] { argument });
         }

@@ -68,8 +68,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider;
-
-        public GameObject gameObject => collider.gameObject;
     }
 
     public static class Physics

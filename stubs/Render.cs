@@ -57,12 +57,6 @@ namespace UnityEngine
         public Material sharedMaterial;
         Dictionary<string, object> block = new Dictionary<string, object>();
 
-        public Material material
-        {
-            get => sharedMaterial;
-            set => sharedMaterial = value;
-        }
-
         public void GetPropertyBlock(MaterialPropertyBlock properties) => properties.values = new Dictionary<string, object>(block);
 
         public void SetPropertyBlock(MaterialPropertyBlock properties) => block = new Dictionary<string, object>(properties.values);

@@ -7,8 +7,6 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : MonoBehaviour
     {
-        public bool raycastTarget = true;
-
         public virtual bool Raycast(Vector2 sp, Camera eventCamera)
         {
             return true;
