@@ -18,8 +18,8 @@ public class UISettings : UIMenu
     private TextWrapper version;
     private GameObject[] allObjects;
     public static UISettings instance;
-    AndroidJavaObject jo;
-    AndroidJavaClass jc;
+    AndroidJavaObject currentActivity;
+    AndroidJavaClass unityPlayer;
 
     private void Start()
     {
@@ -33,8 +33,8 @@ public class UISettings : UIMenu
         GameObject.Find("ButtonsGrid").transform.position=new Vector3(100,100.8f,100);
 
         // The current Android activity is cached so Hide can call into it.
-        jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
+        unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
     }
 
     public override void Show()
@@ -97,7 +97,7 @@ public class UISettings : UIMenu
         // The activity is called only while the sounds flag is set. The flag is then cleared, so a
         // second Hide does not call it again.
         if (UIMainMenu.instance.sounds)
-            jo.Call("close_unity");//关闭背景音乐
+            currentActivity.Call("close_unity");//关闭背景音乐
         UIMainMenu.instance.sounds = false;
         base.Hide();
         Debug.LogError("222");

@@ -108,8 +108,8 @@ namespace TORVEVIK.UnityToolkit.UI
 
         public void Android_test(string method)
         {
-            using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
-            using (var currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (var currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
             {
                 currentActivity.Call(method);
             }
